@@ -1,0 +1,26 @@
+namespace IQLogger.Export
+{
+    using CsvHelper.Configuration;
+    using System.Windows.Media.Media3D;
+
+    /// <summary>
+    /// Defines the <see cref="QuaternionMap" />
+    /// </summary>
+    public class QuaternionMap : ClassMap<Quaternion>
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="QuaternionMap"/> class.
+        /// </summary>
+        public QuaternionMap() : this("Quaternion")
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="QuaternionMap"/> class.
+        /// </summary>
+        /// <param name="label">The label<see cref="string"/></param>
+        public QuaternionMap(string label)
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Security.Cryptography;
+using IQLogger.Services;
+using LiteDB;
+using SharpGL.SceneGraph.Effects;
+
+namespace IQLogger.Integration
+{
+    /// <summary>
+    /// Holds the path exactly as given, with no checks or normalising.
+    /// </summary>
+    public class FileIndex
+    {
+
+        public string Path;
+
+        public FileIndex (string path)
+        {
+            Path = path;
+        }
+
+    }
+
+    
+}
