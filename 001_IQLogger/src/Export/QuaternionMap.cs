@@ -21,6 +21,10 @@ namespace IQLogger.Export
         /// <param name="label">The label<see cref="string"/></param>
         public QuaternionMap(string label)
         {
+            Map(m => m.X).Name(label + "X");
+            Map(m => m.Y).Name(label + "Y");
+            Map(m => m.Z).Name(label + "Z");
+            Map(m => m.W).Name(label + "W");
         }
     }
 }

@@ -219,7 +219,7 @@ namespace IQLogger.Hardware
                 pin = "1234";
             }
 
-            public override int BytesToRead => client.Available;
+            public override int BytesToRead => client.Client.Available;
             public override bool IsOpen => client.Connected;
 
             public override string ToString()
@@ -241,9 +241,9 @@ namespace IQLogger.Hardware
             {
                 lock (discoveryLock)
                 {
-                    // The pin is set before Connect so pairing can use it during the connection.
+                    // The device is paired with the pin before Connect so the connection can use it.
                     if (!string.IsNullOrEmpty(pin))
-                        client.SetPin(pin);
+                        BluetoothSecurity.PairRequest(address, pin);
                     client.Connect(address, BluetoothService.SerialPort);
                     client.GetStream().ReadTimeout = ReadTimeout;
                 }
@@ -446,7 +446,7 @@ namespace IQLogger.Hardware
                 // Keeps the inquiry short so the discovery lock is released quickly.
                 radio.InquiryLength = TimeSpan.FromSeconds(1);
 
-                devices = radio.DiscoverDevicesInRange();
+                devices = radio.DiscoverDevices().ToArray();
 
                 // Only the results of DiscoverDevices are returned. The in-range results are just
                 // logged.

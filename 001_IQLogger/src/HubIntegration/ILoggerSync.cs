@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using IQLogger.Config;
 using IQLogger.EventHub;
 using IQLogger.HubIntegration.Interfaces;
 using IQLogger.Logger;

@@ -1,9 +1,7 @@
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Security.Cryptography;
-using IQLogger.Services;
 using LiteDB;
-using SharpGL.SceneGraph.Effects;
 
 namespace IQLogger.Integration
 {

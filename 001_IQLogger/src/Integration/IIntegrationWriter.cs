@@ -2,8 +2,6 @@ using IQLogger.Logger;
 using Microsoft.Win32;
 using IQLogger.Utilities;
 using IQLogger.EventHub;
-using IQLogger.Config;
-using IQLogger.DataAccess;
 using CsvHelper;
 
 namespace IQLogger.Integration

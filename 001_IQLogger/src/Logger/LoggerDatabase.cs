@@ -100,17 +100,17 @@ namespace IQLogger.Logger
         /// Each access returns a new handle to a collection named by a fixed string. Renaming a
         /// string cuts off data already stored under the old name.
         /// </summary>
-        public LiteCollection<Preferences> Preferences { get { return db.GetCollection<Preferences>("preferences"); } }
+        public LiteCollection<Preferences> Preferences { get { return (LiteCollection<Preferences>)db.GetCollection<Preferences>("preferences"); } }
 
-        public LiteCollection<Credentials> Credentials { get { return db.GetCollection<Credentials>("credentials"); } } 
+        public LiteCollection<Credentials> Credentials { get { return (LiteCollection<Credentials>)db.GetCollection<Credentials>("credentials"); } } 
 
-        public LiteCollection<DatabaseVersion> DatabaseVersion { get { return db.GetCollection<DatabaseVersion>("databaseversion"); } }
+        public LiteCollection<DatabaseVersion> DatabaseVersion { get { return (LiteCollection<DatabaseVersion>)db.GetCollection<DatabaseVersion>("databaseversion"); } }
 
-        public LiteCollection<Project> Projects { get { return db.GetCollection<Project>("projects"); } }
+        public LiteCollection<Project> Projects { get { return (LiteCollection<Project>)db.GetCollection<Project>("projects"); } }
 
-        public LiteCollection<Drillhole> Drillholes { get { return db.GetCollection<Drillhole>("drillholes"); } }
+        public LiteCollection<Drillhole> Drillholes { get { return (LiteCollection<Drillhole>)db.GetCollection<Drillhole>("drillholes"); } }
 
-        public LiteCollection<LoggerRecord> LoggerRecords { get { return db.GetCollection<LoggerRecord>("loggerRecords"); } }
+        public LiteCollection<LoggerRecord> LoggerRecords { get { return (LiteCollection<LoggerRecord>)db.GetCollection<LoggerRecord>("loggerRecords"); } }
 
         /// <summary>
         /// The integration is told only after the store reports success. The writer is looked up on
@@ -283,7 +283,7 @@ namespace IQLogger.Logger
 
         public LiteCollection<BsonDocument> GetSchemalessCollection(string name)
         {
-            return db.GetCollection(name);
+            return (LiteCollection<BsonDocument>)db.GetCollection(name);
         }
 
         #region Dispose Methods

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using IQLogger.Services;
 using LiteDB;
 using Newtonsoft.Json;
 

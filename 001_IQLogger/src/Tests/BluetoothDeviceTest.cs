@@ -32,6 +32,7 @@ namespace IQLogger.Tests
         /// When built from a BluetoothDeviceInfo with only an address, Name is expected to be the
         /// address as colon-separated hex pairs: 0x3FE12889A gives "00:03:FE:12:88:9A".
         /// </summary>
+        [Platform("Win", Reason = "BluetoothDeviceInfo needs the Windows Bluetooth stack")]
         [TestCase("00:03:FE:12:88:9A", 0x3FE12889A, BluetoothDevice.IsIQLogger.YES)]
         public void BluetoothDeviceTestConstructor2(string name, long address, BluetoothDevice.IsIQLogger isIQLogger)
         {

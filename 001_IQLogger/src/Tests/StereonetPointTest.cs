@@ -9,6 +9,7 @@ namespace IQLogger.Tests
         /// <summary>
         /// One known case: alpha, beta and phi give x and y, with lowerHalf set to true.
         /// </summary>
+        [Platform("Win", Reason = "StereonetPoint uses WPF's Vector3D and Point, which run only on Windows")]
         [TestCase(-138.42043846, 52.37507258, 0, true, -0.2260892, 0.25483344)]
         public void CalculatesCorrectly(double alpha, double beta, double phi, bool lowerHalf, double x, double y)
         {

@@ -12,13 +12,14 @@ namespace IQLogger.Tests
         /// radio.
         /// </summary>
         [Test]
+        [Explicit("Needs the Windows Bluetooth stack and a tool in range at this address")]
         public void MakeSureItWorks()
         {
             var client = new BluetoothClient();
             client.DiscoverDevices();
             // The first connection sets a PIN to pair; the second connection below reuses that
             // pairing without a PIN.
-            client.SetPin("1234");
+            BluetoothSecurity.PairRequest(new BluetoothAddress(0x201408123257), "1234");
             client.Connect(new BluetoothAddress(0x201408123257), BluetoothService.SerialPort);
             client.Close();
             client.Dispose();

@@ -8,7 +8,7 @@ namespace IQLogger.Hardware.V1
 {
     public class V1Mouse : Mouse
     {
-        private readonly V1RequestPacket lastSendPacket;
+        private V1RequestPacket lastSendPacket;
 
         public UserInterface.MouseDisplay MouseDisp { get; set; }
 
@@ -94,6 +94,12 @@ namespace IQLogger.Hardware.V1
                 }
             }
 
+            var acknowledgement = packet.GetAcknowledgementPacket();
+            if (acknowledgement != null)
+            {
+                SendPacket(acknowledgement);
+            }
+
             return packet;
         }
 
@@ -116,6 +122,7 @@ namespace IQLogger.Hardware.V1
 
                 Write(ms.ToArray());
             }
+            lastSendPacket = packet;
         }
 
         /// <summary>

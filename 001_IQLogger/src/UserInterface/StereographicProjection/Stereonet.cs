@@ -2,6 +2,7 @@ using System;
 using System.Windows.Media;
 
 using IQLogger.Utilities;
+using Range = IQLogger.Utilities.Range;
 using System.Linq;
 using System.Windows;
 

@@ -6,9 +6,20 @@ namespace IQLogger.HubIntegration
     /// <summary>
     /// A structure category with a display colour and a checked state.
     /// </summary>
-    public class HubStructureFilter
+    public class StructureFilter
     {
-        public HubStructureFilter(string structure, bool isChecked = true)
+        /// <summary>
+        /// The default structures every new project and drillhole starts with. A name containing
+        /// "Lineation" is a lineation, any other a plane; on the stereonet a name containing "1" is
+        /// drawn as a circle, "2" as a square and any other as a triangle.
+        /// </summary>
+        public static readonly string[] AvailableStructures =
+        {
+            "Bedding", "Foliation 1", "Foliation 2", "Joint", "Vein", "Fault", "Shear", "Contact",
+            "Lineation 1", "Lineation 2"
+        };
+
+        public StructureFilter(string structure, bool isChecked = true)
         {
             Structure = structure;
             ColorCode = ColorPens.GetColorCode(GetStructureCategoryIndex(structure));

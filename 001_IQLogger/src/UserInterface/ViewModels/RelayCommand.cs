@@ -1,0 +1,28 @@
+using System;
+using System.Windows.Input;
+
+namespace IQLogger.UserInterface.ViewModels
+{
+    /// <summary>
+    /// A command that runs the given action with its parameter; it can always execute.
+    /// </summary>
+    public class RelayCommand : ICommand
+    {
+        private readonly Action<object> execute;
+
+        public RelayCommand(Action<object> execute)
+        {
+            this.execute = execute;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
+
+        public bool CanExecute(object parameter) => true;
+
+        public void Execute(object parameter) => execute(parameter);
+    }
+}
