@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using IQLogger.Logger;
 using IQLogger.Utilities;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace IQLogger.Integration
 {
@@ -208,10 +209,12 @@ namespace IQLogger.Integration
 
         /// <summary>
         /// Hashing and enqueuing happen together and in call order; concurrent callers could
-        /// interleave PreviousHash, so calls are expected from a single thread.
+        /// interleave PreviousHash, so calls are expected from a single thread. The data is taken
+        /// as it is now, so a later change to the entity reaches neither this line nor its hash.
         /// </summary>
         private void MakeRecord(Transaction transaction)
         {
+            transaction.Data = JToken.FromObject(transaction.Data);
             PreviousHash = Hash.MakeHash(transaction, PreviousHash);
             var record = new Record(transaction, PreviousHash);
             Transactions.Enqueue(record);
