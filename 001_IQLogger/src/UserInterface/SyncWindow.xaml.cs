@@ -42,7 +42,14 @@ namespace IQLogger.UserInterface
             var credentials = database.Credentials.FindAll().FirstOrDefault() ?? new Credentials();
             credentials.HubUsername = UserNameBox.Text.Trim();
             credentials.ProtectedPassword = ProtectUtil.Protect(PasswordBox.Password);
-            database.Credentials.Upsert(credentials);
+            if (credentials.Id == 0)
+            {
+                database.Credentials.Insert(credentials);
+            }
+            else
+            {
+                database.Credentials.Update(credentials);
+            }
 
             // HubURL.Production is the hub this program syncs with; its address is a setting.
             var hubUrl = Settings.Default.ProductionHubURL;
