@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using IQLogger.HubIntegration;
 using IQLogger.UserInterface;
 
@@ -17,7 +18,6 @@ namespace IQLogger.Logger
             var project = loggingControl.SelectedProject;
             ProjectName = loggingControl.SelectedProject.Name;
             DrillholeName = drillhole.Name;
-            Structure = loggingControl.SelectedStructure;
             CoreAlignment = drillhole.CoreAlignment;
             Depth = drillhole.Depth;
             Dip = drillhole.Dip;
@@ -25,12 +25,24 @@ namespace IQLogger.Logger
             // Fixed at 1.0 here; the drillhole's own CoreDiameter is not copied.
             CoreDiameter = 1.0;
             LoggerName = drillhole.LoggerName;
+            SetStructure(loggingControl.SelectedStructure, project.PulledStructureList);
+        }
+
+        /// <summary>
+        /// Sets the structure with its type, description and code, as a new reading gets them.
+        /// </summary>
+        public void SetStructure(string structure, IList<RemoteStructure> pulledStructureList)
+        {
+            Structure = structure;
+            StructureType = null;
+            StructureDesc = null;
+            StructureCode = null;
 
             // Hub-pulled structures take precedence; if several share the name, the last match
             // wins, and with no match the type, description and code stay null.
-            if (project.PulledStructureList != null && project.PulledStructureList.Count > 0)
+            if (pulledStructureList != null && pulledStructureList.Count > 0)
             {
-                foreach (RemoteStructure remoteStructure in project.PulledStructureList)
+                foreach (RemoteStructure remoteStructure in pulledStructureList)
                 {
                     if (remoteStructure.Name == Structure)
                     {

@@ -27,7 +27,6 @@ namespace IQLogger.Utilities
                 MaxSizeRollBackups = 5,
                 MaximumFileSize = "5MB",
                 StaticLogFileName = true,
-                LockingModel = new FileAppender.MinimalLock(),
                 Layout = layout
             };
             appender.ActivateOptions();

@@ -61,7 +61,7 @@ namespace IQLogger.UserInterface.ViewModels
             {
                 if (!string.IsNullOrWhiteSpace(SelectedStructure))
                 {
-                    SetStructure(record.Config, SelectedStructure);
+                    record.Config.SetStructure(SelectedStructure, pulledStructures);
                 }
                 if (SelectedCoreAlignment.HasValue)
                 {
@@ -90,28 +90,6 @@ namespace IQLogger.UserInterface.ViewModels
 
             dialogService.Show($"{loggerRecords.Count} reading(s) updated.", "Bulk Edit", MessageBoxButton.OK, MessageBoxImage.Information);
             ((Window)window).Close();
-        }
-
-        /// <summary>
-        /// As Config works it out: the pulled structure of that name when the project has pulled
-        /// structures, else a lineation by name and a plane otherwise.
-        /// </summary>
-        private void SetStructure(Config config, string structure)
-        {
-            config.Structure = structure;
-            if (pulledStructures.Count > 0)
-            {
-                var pulled = pulledStructures.LastOrDefault(x => x.Name == structure);
-                config.StructureType = pulled?.Type;
-                config.StructureDesc = pulled?.Description;
-                config.StructureCode = pulled?.Code;
-            }
-            else
-            {
-                config.StructureType = !structure.Contains("Lineation") ? "Plane" : "Lineation";
-                config.StructureCode = null;
-                config.StructureDesc = structure;
-            }
         }
     }
 }
