@@ -35,7 +35,7 @@ namespace IQLogger.Hardware
         /// Gives COM ports and Bluetooth sockets the same read, pattern search and write logic,
         /// built on whatever stream GetStream returns.
         /// </summary>
-        private abstract class AbstractSerialPort : ISerialPort
+        internal abstract class AbstractSerialPort : ISerialPort
         {
             public string Name { get; set; }
 
@@ -52,7 +52,12 @@ namespace IQLogger.Hardware
 
             public byte ReadByte()
             {
-                return (byte) GetStream().ReadByte();
+                int inByte = GetStream().ReadByte();
+                if (inByte == -1)
+                {
+                    throw new TimeoutException("End of stream reached");
+                }
+                return (byte) inByte;
             }
 
             /// <summary>
@@ -67,9 +72,9 @@ namespace IQLogger.Hardware
                 int bytesRead;
                 int offset = 0;
                 int totalBytesRead = 0;
-                // Stream.Read returns 0 at end of stream, not -1, so the loop ends through the
-                // count check or through the stream's read timeout.
-                while ((bytesRead = stream.Read(result, offset, count - offset)) != -1 && totalBytesRead < count)
+                // Stream.Read returns 0 at end of stream, so the loop ends through the count check,
+                // the end of the stream or the stream's read timeout.
+                while ((bytesRead = stream.Read(result, offset, count - offset)) > 0 && totalBytesRead < count)
                 {
                     totalBytesRead += bytesRead;
                     offset += bytesRead;
@@ -106,12 +111,12 @@ namespace IQLogger.Hardware
                     }
                     buffer[index] = (byte) inByte;
 
-                    // A mismatch resets to the start of the pattern without checking the current
-                    // byte as a new first byte. A run such as 10 10 0D can therefore miss a match
-                    // that begins on the second 10.
+                    // A mismatch resets to the start of the pattern, keeping the current byte when
+                    // it is the pattern's first byte, so a run such as FC FC 5A still matches on the
+                    // second FC.
                     if ((buffer[index] & 0xFF) != (value[index] & 0xFF) || index > value.Length - 1)
                     {
-                        index = 0;
+                        index = (buffer[index] & 0xFF) == (value[0] & 0xFF) ? 1 : 0;
                     }
                     else if (index == value.Length - 1)
                     {

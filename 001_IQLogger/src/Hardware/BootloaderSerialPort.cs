@@ -117,7 +117,7 @@ namespace IQLogger.Hardware
 
         /// <summary>
         /// Same pattern search as the factory ports: capped at 1024 bytes, with a reset to the
-        /// start of the pattern on any mismatch.
+        /// start of the pattern on any mismatch that keeps a byte equal to the pattern's first.
         /// </summary>
         public byte[] ReadTo(byte[] value)
         {
@@ -135,7 +135,7 @@ namespace IQLogger.Hardware
 
                 if ((buffer[index] & 0xFF) != (value[index] & 0xFF) || index > value.Length - 1)
                 {
-                    index = 0;
+                    index = (buffer[index] & 0xFF) == (value[0] & 0xFF) ? 1 : 0;
                 }
                 else if (index == value.Length - 1)
                 {
