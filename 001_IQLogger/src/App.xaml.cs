@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows;
 using IQLogger.DatabaseUpgrades;
 using IQLogger.Dialog;
@@ -41,8 +40,7 @@ namespace IQLogger
                 .BuildServiceProvider();
 
             database = new LoggerDatabase(null, ServiceProvider);
-            var storedVersion = database.DatabaseVersion.FindAll().Select(x => x.DbVersion).DefaultIfEmpty(DatabaseVersion.Current).Max();
-            DatabaseMigration.Migrate(database, storedVersion, DatabaseVersion.Current);
+            DatabaseMigration.Migrate(database, database.GetDbVersion(), DatabaseVersion.Current);
 
             if (newIndex)
             {

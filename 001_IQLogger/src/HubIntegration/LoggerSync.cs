@@ -261,7 +261,8 @@ namespace IQLogger.HubIntegration
 
         /// <summary>
         /// Posts in batches of MaximumRecordBatchSizeToPost, marking each batch synced only after
-        /// its post completes, so a failed post leaves that batch and later ones unsynced.
+        /// the hub accepts it, so a failed or refused post leaves that batch and later ones
+        /// unsynced.
         /// </summary>
         private async Task Push(HubConnectionData hubConnectionData, IList<LoggerRecord> records)
         {
@@ -276,7 +277,10 @@ namespace IQLogger.HubIntegration
                 NotifySubscribers($"Uploaded {recordsUploaded} of {numberOfRecords} records", currentProgressBarValue);
 
                 var batchToUpload = records.Skip(recordsUploaded).Take(batchSize).ToList();
-                await hubClient.Post(hubConnectionData, new List<LoggerRecord>(batchToUpload));
+                if (!await hubClient.Post(hubConnectionData, new List<LoggerRecord>(batchToUpload)))
+                {
+                    throw new FailedException();
+                }
                 MarkLoggerRecordsUploaded(batchToUpload);
             }
         }

@@ -66,10 +66,11 @@ namespace IQLogger.Integration
             {
                 LoggingUtil.LogError($"Error when AppendSessionFile : {e}");
                 // Retries at most three times over the writer's whole life, because TryCount is
-                // never reset; a retry adds the same session file again.
+                // never reset; the entry is taken out first, since a retry adds it again.
                 if (TryCount < MaxTryCount)
                 {
                     TryCount++;
+                    FilesIndex.RemoveAt(FilesIndex.Count - 1);
                     AppendSessionFile(sessionFile);
                 }
             }

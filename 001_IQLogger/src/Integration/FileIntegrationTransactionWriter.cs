@@ -53,11 +53,12 @@ namespace IQLogger.Integration
 
         /// <summary>
         /// Background loop; it peeks, writes and only then dequeues, so a failed write leaves the
-        /// record at the head and order is kept.
+        /// record at the head and order is kept. Once stopped it still writes what is queued, while
+        /// retries are left.
         /// </summary>
         private void WriteTransaction()
         {
-            while (Run)
+            while (Run || (!Transactions.IsEmpty && TryCount < MaxTryCount))
             {
                 // While the queue is empty the loop spins without sleeping.
                 if (Transactions.TryPeek(out var transactionPair))
@@ -221,8 +222,8 @@ namespace IQLogger.Integration
         }
 
         /// <summary>
-        /// Stops the loop and waits for the task before closing the stream; records still queued at
-        /// that point are not written.
+        /// Stops the loop and waits for the task, which first writes the records still queued,
+        /// before closing the stream.
         /// </summary>
         public void Dispose()
         {

@@ -2,6 +2,7 @@ using IQLogger.Integration;
 using IQLogger.Utilities;
 using LiteDB;
 using System;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using System.IO;
@@ -277,7 +278,7 @@ namespace IQLogger.Logger
 
         public double GetDbVersion()
         {
-            DatabaseVersion version = new DatabaseVersion();
+            DatabaseVersion version = DatabaseVersion.FindAll().OrderByDescending(x => x.DbVersion).FirstOrDefault() ?? new DatabaseVersion();
             return version.DbVersion;
         }
 

@@ -58,6 +58,27 @@ namespace IQLogger.Tests
             }
         }
 
+        [Test]
+        public void ChangesStillQueuedAtDisposeReachTheJournal()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                var writer = new FileIntegrationTransactionWriter(path);
+                for (var i = 0; i < 5; i++)
+                {
+                    writer.CreateProjectRecord(new Project { Name = "Project " + i });
+                }
+                writer.Dispose();
+
+                File.ReadAllLines(path).Length.ShouldBe(5);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         private static string[] ReadLines(string path, int count)
         {
             var stopwatch = Stopwatch.StartNew();
