@@ -6,6 +6,8 @@ namespace SharpGL
     public class OpenGL
     {
         public const uint GL_TRIANGLES = 0x0004;
+        public const uint GL_SRC_ALPHA = 0x0302;
+        public const uint GL_ONE_MINUS_SRC_ALPHA = 0x0303;
         public const uint GL_FRONT = 0x0404;
         public const uint GL_FRONT_AND_BACK = 0x0408;
         public const uint GL_DEPTH_TEST = 0x0B71;
@@ -14,6 +16,7 @@ namespace SharpGL
         public const uint GL_BLEND = 0x0BE2;
         public const uint GL_AMBIENT = 0x1200;
         public const uint GL_DIFFUSE = 0x1201;
+        public const uint GL_MODELVIEW = 0x1700;
         public const uint GL_PROJECTION = 0x1701;
         public const uint GL_SMOOTH = 0x1D01;
         public const uint GL_LIGHT0 = 0x4000;
@@ -27,6 +30,7 @@ namespace SharpGL
         public void LightModel(uint parameterName, float[] parameters) { }
         public void ClearColor(float red, float green, float blue, float alpha) { }
         public void Enable(uint capability) { }
+        public void BlendFunc(uint sourceFactor, uint destinationFactor) { }
         public void EnableClientState(uint array) { }
         public void ShadeModel(uint mode) { }
         public void LoadIdentity() { }

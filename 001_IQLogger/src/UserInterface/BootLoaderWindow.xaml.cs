@@ -194,16 +194,21 @@ namespace IQLogger.UserInterface
                     UploadStatus = "Error sending Enter Bootloader message to serial device:\n" +e.Message;
                     OnPropertyChanged("UploadStatus");
                     LoggingUtil.LogError("Error sending Enter Bootloader message to serial device");
+                    uploading = false;
+                    Dispatcher.BeginInvoke(new ThreadStart(synchActions));
                     return;
                 }
                 if (numOfTries > 3)
                 {
                     UploadStatus = "Error sending 'Enter Bootload' message to serial device...aborting upload.";
                     LoggingUtil.LogError("Error sending Enter Bootloader message to serial device...aborting upload");
-                    throw new Exception(UploadStatus);
+                    uploading = false;
+                    Dispatcher.BeginInvoke(new ThreadStart(synchActions));
+                    return;
                 }
 
-                StreamReader sfr = new StreamReader(firmwareFile);
+                firmwareFile.Position = 0;
+                StreamReader sfr = new StreamReader(firmwareFile, leaveOpen: true);
                 string currentLine;
                 int lineNumber = 1;
                 
@@ -234,14 +239,14 @@ namespace IQLogger.UserInterface
                                 // to four times, with a reply read after the first three. On
                                 // exhaustion numOfTries ends at 4, which the check below reports.
                                 // A cancel break leaves it at 3 or less, so no error is shown.
+                                // Only the data bytes go into the file checksum, once per record;
+                                // address, type and trailing byte are left out.
+                                for (int i = 0; i < recordLength; i++)
+                                {
+                                    fwFileChkSum += (int) hexRecord[4 + i] & 0xFF;
+                                }
                                 do
                                 {
-                                    // Only the data bytes go into the file checksum; address, type
-                                    // and trailing byte are left out.
-                                    for (int i = 0; i < recordLength; i++)
-                                    {
-                                        fwFileChkSum += (int) hexRecord[4 + i] & 0xFF;
-                                    }
                                     // Sends the whole decoded record: length, two address bytes,
                                     // type, recordLength data bytes and one trailing byte, hence
                                     // recordLength + 5.
@@ -273,6 +278,7 @@ namespace IQLogger.UserInterface
                             try
                             {
                                 LoggingUtil.LogInfo("Sending Boot Complete Message...");
+                                numOfTries = 0;
                                 do
                                 {
                                     SendBootMessage(hexRecord, BOOT_MSG_COMPLETE, 0x00);
@@ -294,15 +300,15 @@ namespace IQLogger.UserInterface
                                 data[2] = (byte) (fwFileChkSum >> 8);
                                 data[3] = (byte) (fwFileChkSum);
 
-                                numOfTries = 0;
+                                int checksumTries = 0;
                                 //Send File Checksum Before Attemping to Close
                                 do
                                 {
                                     SendBootMessage(data, BOOT_MSG_CHECKSUM, 0x04);
-                                    numOfTries++;
+                                    checksumTries++;
                                     Thread.Sleep(50);
                                 }
-                                while (cancelUpload==false && numOfTries < 3);
+                                while (cancelUpload==false && checksumTries < 3);
                             }
                             catch (Exception e)
                             {
@@ -330,7 +336,7 @@ namespace IQLogger.UserInterface
                     lineNumber++;
                 }
 
-                // Closing the reader also closes the stream in firmwareFile.
+                // The stream in firmwareFile stays open, so the same file can be uploaded again.
                 sfr.Close();
                 uploading = false;
                 
@@ -390,8 +396,8 @@ namespace IQLogger.UserInterface
             byte[] stream = serialPort.ReadTo(packetDelimiter);
             if (!stream.SequenceEqual(packetDelimiter))
             {
-                LoggingUtil.LogError(string.Format("Stream out of sync. Delimiter {0:0x2} {1:0x2}", stream[0], stream[1]));
-                throw new Exception(string.Format("Stream out of sync. Delimiter {0:0x2} {1:0x2}", stream[0], stream[1]));
+                LoggingUtil.LogError(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", stream[0], stream[1]));
+                throw new Exception(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", stream[0], stream[1]));
             }
             type = (byte)serialPort.ReadByte();
             len = (byte)serialPort.ReadByte();
@@ -404,11 +410,11 @@ namespace IQLogger.UserInterface
             packet[3] = type;
             packet[4] = len;
 
-            do
+            while (i < (len & 0xFF))
             {
                 packet[5 + i] = (byte) serialPort.ReadByte();
                 i++;
-            } while (i < (len & 0xFF));
+            }
 
             // The received checksum arrives high byte first.
             checksum = (serialPort.ReadByte() & 0xFF) << 8 | (serialPort.ReadByte() & 0xFF);
@@ -448,7 +454,7 @@ namespace IQLogger.UserInterface
                         {
                             errorCodes += " : Illegal Hex Address - Bootloader attempted to write to restricted memeory space";
                         }
-                        else if (data[j] == (byte)0x21)
+                        else if (data[j] == (byte)0x02)
                         {
                             errorCodes += " : Invalid or unsupported hex record type";
                         }
@@ -485,9 +491,9 @@ namespace IQLogger.UserInterface
                         UploadStatus = errorCodes;
                     }
 
-                    // Only the first code is returned, and the retry loop compares it like any
-                    // other reply.
-                    return data[0];
+                    // A NACK counts as a failed try, like an unknown type, so an error code never
+                    // matches a record address.
+                    return -1;
                 case BOOT_MSG_READY:
                     return BOOT_MSG_READY;
             }
@@ -507,7 +513,8 @@ namespace IQLogger.UserInterface
             // OK or cancel when the dialog is closed. 
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                // Open document -- Assigns a fileStream to firmwareFile 
+                // Open document -- Assigns a fileStream to firmwareFile, releasing the one before
+                firmwareFile?.Dispose();
                 firmwareFile = openFileDialog.OpenFile();
 
                 // Sets the textbox text to display the filename of the file the user
@@ -529,7 +536,7 @@ namespace IQLogger.UserInterface
         }
 
         /// <summary>
-        /// Releases the port on any close path, including the title-bar button.
+        /// Releases the port and the firmware file on any close path, including the title-bar button.
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
@@ -538,6 +545,7 @@ namespace IQLogger.UserInterface
                 serialPort.Close();
                 serialPort.Dispose();
             }
+            firmwareFile?.Dispose();
 
             base.OnClosing(e);
         }

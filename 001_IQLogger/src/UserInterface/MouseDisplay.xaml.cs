@@ -59,6 +59,7 @@ namespace IQLogger.UserInterface
             gl.Enable(OpenGL.GL_DEPTH_TEST);
             gl.EnableClientState(OpenGL.GL_VERTEX_ARRAY);
             gl.Enable(OpenGL.GL_BLEND);
+            gl.BlendFunc(OpenGL.GL_SRC_ALPHA, OpenGL.GL_ONE_MINUS_SRC_ALPHA);
             gl.ShadeModel(OpenGL.GL_SMOOTH);
         }
 
@@ -75,6 +76,8 @@ namespace IQLogger.UserInterface
             gl.Perspective(60, OpenGlControl.ActualWidth / OpenGlControl.ActualHeight, 0.01, 100.0);
             // The camera sits on the diagonal (-6, 6, -6), looking at the origin with Y up.
             gl.LookAt(-6, 6, -6, 0, 0, 0, 0, 1, 0);
+            // Drawing works on the model-view stack.
+            gl.MatrixMode(OpenGL.GL_MODELVIEW);
         }
 
         private void OpenGLControl_OpenGLDraw(object sender, OpenGLEventArgs args)

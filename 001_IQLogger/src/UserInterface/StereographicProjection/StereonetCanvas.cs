@@ -34,7 +34,7 @@ namespace IQLogger.UserInterface.StereographicProjection
 
         public void LoggerRecordFromCanvas(MainWindow mainWindow, Point mousePoint)
         {
-            foreach (var loggerRecord in loggingControl.LoggerRecords.Where(StructureFilterEnabled))
+            foreach (var loggerRecord in loggingControl.LoggerRecords.Where(StructureFilterEnabled).Where(IsPlotted))
             {
                 double x = containerX + (double)loggerRecord.CanvasCoordinates.X;
                 double y = containerY + (double)loggerRecord.CanvasCoordinates.Y;
@@ -52,7 +52,7 @@ namespace IQLogger.UserInterface.StereographicProjection
         public void LoggerRecordMouseHover(MainWindow mainWindow, Point mousePoint)
         {
             Mouse.OverrideCursor = null;
-            foreach (var loggerRecord in loggingControl.LoggerRecords.Where(StructureFilterEnabled))
+            foreach (var loggerRecord in loggingControl.LoggerRecords.Where(StructureFilterEnabled).Where(IsPlotted))
             {
                 var x = this.containerX + loggerRecord.CanvasCoordinates.X;
                 var y = this.containerY + loggerRecord.CanvasCoordinates.Y;
@@ -147,9 +147,8 @@ namespace IQLogger.UserInterface.StereographicProjection
                     {
                         if (filter.Structure == loggerRecord.Config.Structure)
                         {
-                            // This writes the color to the last filter, not the matching one, for
-                            // each matching structure.
-                            loggingControl.StructureFilters.Last().ColorCode = ColorPens.GetColorCode(index);
+                            // The record's own filter takes the color, so the legend matches.
+                            structureFilter.ColorCode = ColorPens.GetColorCode(index);
                             var colorCode = ColorPens.GetColorCode(index);
                             pen = ColorPens.GetPen(colorCode);
                             fillBrush = GetBrush(colorCode);
@@ -174,7 +173,9 @@ namespace IQLogger.UserInterface.StereographicProjection
 
         private void drawDrillhole(DrawingContext dc, double scale)
         {
-            // Throws if the drillhole has no trend or dip value.
+            // A drillhole with no trend or dip value is not drawn.
+            if (!loggingControl.SelectedDrillhole.OrientationDrillhole.NormalTrend.HasValue || !loggingControl.SelectedDrillhole.OrientationDrillhole.NormalDip.HasValue)
+                return;
             var drillholeNormalTrend = loggingControl.SelectedDrillhole.OrientationDrillhole.NormalTrend.Value;
             var drillholeNormalDip = loggingControl.SelectedDrillhole.OrientationDrillhole.NormalDip.Value;
 
@@ -228,6 +229,16 @@ namespace IQLogger.UserInterface.StereographicProjection
         {
             var structureFilter = loggingControl.StructureFilters.FirstOrDefault(x => x.Structure == loggerRecord.Config.Structure);
             return (structureFilter != null) && structureFilter.IsChecked;
+        }
+
+        /// <summary>
+        /// Only a record that OnRender plots, visible and with a trend and dip, has coordinates to
+        /// hit.
+        /// </summary>
+        private static bool IsPlotted(LoggerRecord loggerRecord)
+        {
+            var feature = loggerRecord.OrientationFeature;
+            return loggerRecord.IsVisible && !double.IsNaN(feature.NormalTrend ?? double.NaN) && !double.IsNaN(feature.NormalDip ?? double.NaN);
         }
     }
 }

@@ -17,10 +17,10 @@ namespace IQLogger.UserInterface.StereographicProjection
                 Z = -Sin(beta),
             };
 
-            // For a lower-half point, the vector is flipped when sin(beta) is negative and zeroed
-            // when beta is 0.
-            if (lowerHalf)
-                v *= Math.Sign(Sin(beta));
+            // For a lower-half point, the vector is flipped when sin(beta) is negative; at beta 0 it
+            // stays on the primitive circle.
+            if (lowerHalf && Sin(beta) < 0)
+                v *= -1;
 
             // Phi is a rotation in degrees about -Y; a phi of 0 leaves the vector unchanged.
             var matrix = new RotateTransform3D(new AxisAngleRotation3D(new Vector3D(0, -1, 0), phi)).Value;

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using IQLogger.Extensions;
 
 namespace IQLogger.UserInterface.StereographicProjection
 {
@@ -7,23 +8,22 @@ namespace IQLogger.UserInterface.StereographicProjection
     {
         public StereonetPointLinear(double alpha, double beta)
         {
-            // Math.Cos and Math.Sin take radians, so alpha is used here as a radian value.
+            // Alpha is in degrees; Math.Cos and Math.Sin take radians.
             if (alpha > 0)
             {
-                XL = Math.Cos(alpha);
-                YL = Math.Sin(alpha);
+                XL = Math.Cos(alpha.ToRadian());
+                YL = Math.Sin(alpha.ToRadian());
             }
             else
             {
-                XL = Math.Cos(360 + alpha);
-                YL = Math.Sin(360 + alpha);
+                XL = Math.Cos((360 + alpha).ToRadian());
+                YL = Math.Sin((360 + alpha).ToRadian());
             }
             var size = 1.0;
 
             // Size is 1/9, so (90 - beta)/9 runs from 0 at beta 90 to 20 at beta -90.
             size /= 9;
-            XL = (90 - beta) * size * YL;
-            YL = (90 - beta) * size * XL;
+            (XL, YL) = ((90 - beta) * size * YL, (90 - beta) * size * XL);
         }
 
         public double XL { get; set; }
