@@ -64,7 +64,8 @@ namespace IQLogger.Export
             }
 
             // This open with no sharing is a probe: if another program holds the file, the
-            // IOException ends the export silently, before CreateText would replace its contents.
+            // IOException ends the export with a message, before CreateText would replace its
+            // contents.
             Stream stream = null;
             try
             {
@@ -74,6 +75,7 @@ namespace IQLogger.Export
             }
             catch (IOException)
             {
+                MessageBox.Show("The file is open in another program, please close it and try again.", "Export", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
             finally
@@ -133,7 +135,7 @@ namespace IQLogger.Export
                 return;
             }
 
-            // Same lock probe as the project export: a held file ends the export silently.
+            // Same lock probe as the project export: a held file ends the export with a message.
             Stream stream = null;
             try
             {
@@ -142,6 +144,7 @@ namespace IQLogger.Export
             }
             catch (IOException)
             {
+                MessageBox.Show("The file is open in another program, please close it and try again.", "Export", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
             finally

@@ -356,10 +356,13 @@ namespace IQLogger.Hardware
 
             // OpenSubKey returns null when a key is missing, which throws here. DiscoverDevices
             // catches that and falls back to the next source.
-            RegistryKey sk1 = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Toshiba").OpenSubKey("BluetoothStack");
+            using RegistryKey software = Registry.CurrentUser.OpenSubKey("Software");
+            using RegistryKey toshiba = software.OpenSubKey("Toshiba");
+            using RegistryKey sk1 = toshiba.OpenSubKey("BluetoothStack");
             foreach (string skName in sk1.GetSubKeyNames())
             {
-                FindToshibaComPorts(sk1.OpenSubKey(skName), skName, result);
+                using RegistryKey sk = sk1.OpenSubKey(skName);
+                FindToshibaComPorts(sk, skName, result);
             }
 
             return result.ToArray();
@@ -375,7 +378,8 @@ namespace IQLogger.Hardware
 
             foreach (var subKey in rk.GetSubKeyNames())
             {
-                FindToshibaComPorts(rk.OpenSubKey(subKey), subKey, results);
+                using RegistryKey sk = rk.OpenSubKey(subKey);
+                FindToshibaComPorts(sk, subKey, results);
             }
             if (name.StartsWith("com", StringComparison.OrdinalIgnoreCase))
             {
@@ -407,13 +411,14 @@ namespace IQLogger.Hardware
         {
             var result = new List<BluetoothDevice>();
 
-            var searcher = new ManagementObjectSearcher(new SelectQuery(
+            using var searcher = new ManagementObjectSearcher(new SelectQuery(
                 "SELECT * FROM Win32_PnPEntity WHERE ConfigManagerErrorCode = 0" +
                 " AND Caption LIKE 'Standard Serial over Bluetooth link%'"));
 
             if (searcher != null)
             {
-                foreach (ManagementObject device in searcher.Get())
+                using ManagementObjectCollection devices = searcher.Get();
+                foreach (ManagementObject device in devices)
                 {
                     object dpm = device.GetPropertyValue("Caption");
                     object o2 = device.GetPropertyValue("PNPDeviceID");

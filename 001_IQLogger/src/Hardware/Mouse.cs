@@ -28,6 +28,7 @@ namespace IQLogger.Hardware
 
         private ISerialPort serialPort;
         private Packet lastPacket;
+        private Task reader;
 
         protected byte[] packetDelimiter;
 
@@ -79,6 +80,9 @@ namespace IQLogger.Hardware
 
             LoggingUtil.LogInfo("Connecting to mouse on port " + serialPort.Name);
 
+            // The last connection's reader ends on its errors from the closed port before the
+            // count is reset, so only one reader uses the port.
+            reader?.Wait();
             ExceptionCount = 0;
 
                 FireConnectionStatusEvent($"Connecting to {BluetoothDevice}...", null);
@@ -90,7 +94,7 @@ namespace IQLogger.Hardware
 
             // The reader runs on its own thread. Its 10-exception limit makes the keep-alive loop
             // disconnect, and the next pass then reconnects.
-            Task.Run(() => ReadDataFromSerialPort());
+            reader = Task.Run(() => ReadDataFromSerialPort());
             SendInitialPacketsAfterConnect();
         }
 

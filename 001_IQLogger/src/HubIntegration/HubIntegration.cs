@@ -492,9 +492,9 @@ namespace IQLogger.HubIntegration
 
                             }
 
-                            // A hub project with no local project of the same name is created with
-                            // all of its drillholes.
-                            if (!ProjectMatch)
+                            // A hub project with no local project of the same name, selected or
+                            // not, is created with all of its drillholes.
+                            if (!ProjectMatch && !database.Projects.Exists(x => x.Name == _PullData[i].Project))
                             {
                                 newProject = new Project();
                                 AssignProject(newProject, _PullData[i]);

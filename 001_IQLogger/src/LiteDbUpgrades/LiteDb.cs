@@ -21,8 +21,7 @@ namespace IQLogger.LiteDbUpgrades
         /// </summary>
         private static bool IsVersion1()
         {
-            var olderArguments = Logger.LoggerDatabase.FilePath + " --exec version --exec exit";
-            var process = RunProcess(LiteDb2_0_0_RC, olderArguments);
+            using var process = RunProcess(LiteDb2_0_0_RC, Logger.LoggerDatabase.FilePath, "--exec", "version", "--exec", "exit");
             string output = "";
 
             // Reads all output before WaitForExit so the child cannot block on a full output pipe.
@@ -41,19 +40,25 @@ namespace IQLogger.LiteDbUpgrades
             return false;
         }
 
-        private static Process RunProcess(string processPath, string arguments)
+        /// <summary>
+        /// Each argument reaches the shell whole, so a path with spaces stays one argument.
+        /// </summary>
+        private static Process RunProcess(string processPath, params string[] arguments)
         {
             var process = new Process
             {
                 StartInfo =
                 {
                     FileName = processPath,
-                    Arguments = arguments,
                     UseShellExecute = false,
                     RedirectStandardOutput = true,
                     CreateNoWindow = true
                 }
             };
+            foreach (var argument in arguments)
+            {
+                process.StartInfo.ArgumentList.Add(argument);
+            }
             process.Start();
             return process;
         }
@@ -83,8 +88,8 @@ namespace IQLogger.LiteDbUpgrades
         {
             LoggingUtil.LogInfo("Dumping database");
             var dumpFile = Path.Combine(AppPath.AppData, "dump.dmp");
-            var newArguments = Logger.LoggerDatabase.FilePath + $" --exec \"dump > {dumpFile}\" --exec exit";
-            RunProcess(LiteDb2_0_0_RC, newArguments).WaitForExit();
+            using var process = RunProcess(LiteDb2_0_0_RC, Logger.LoggerDatabase.FilePath, "--exec", $"dump > {dumpFile}", "--exec", "exit");
+            process.WaitForExit();
             return dumpFile;
         }
 
@@ -92,8 +97,8 @@ namespace IQLogger.LiteDbUpgrades
         {
             LoggingUtil.LogInfo("Importing dumped database : " + dumpFile);
             var tempDatabse = Path.Combine(AppPath.AppData, "temp.db");
-            var arguments = tempDatabse + $" --exec \"dump < {dumpFile}\" --exec exit";
-            RunProcess(LiteDb2_0_0, arguments).WaitForExit();
+            using var process = RunProcess(LiteDb2_0_0, tempDatabse, "--exec", $"dump < {dumpFile}", "--exec", "exit");
+            process.WaitForExit();
             // The dump is removed once imported; temp.db is consumed by File.Replace afterwards.
             File.Delete(dumpFile);
             return tempDatabse;

@@ -93,6 +93,7 @@ namespace IQLogger.Tests
             bt2.Equals(bt1).ShouldBe(false);
         }
 
+        [Test]
         public void BluetoothDeviceTestEquals5()
         {
             var bt1 = new BluetoothDevice("COM3", 0, BluetoothDevice.IsIQLogger.YES);

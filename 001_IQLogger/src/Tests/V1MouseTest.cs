@@ -24,7 +24,7 @@ namespace IQLogger.Tests
             client.Close();
             client.Dispose();
 
-            var client2 = new BluetoothClient();
+            using var client2 = new BluetoothClient();
             client2.Connect(new BluetoothAddress(0x201408123257), BluetoothService.SerialPort);
             var stream = client2.GetStream();
 

@@ -89,9 +89,8 @@ namespace IQLogger.UserInterface
         private static string GetZipFileName()
         {
             var currentTime = DateTime.Now;
-            // Uses the 12-hour "hh" format with no AM/PM marker, so 09:15:30 and 21:15:30 give the
-            // same "091530".
-            return "LormeNia-LOGGER-BugReport-" + currentTime.ToString("dMMMyyyy") + "-" + currentTime.ToString("hhmmss") + ".zip";
+            // Uses the 24-hour "HH" format, so 09:15:30 and 21:15:30 give "091530" and "211530".
+            return "LormeNia-LOGGER-BugReport-" + currentTime.ToString("dMMMyyyy") + "-" + currentTime.ToString("HHmmss") + ".zip";
         }
 
         private static string GetDatabaseFilePath()

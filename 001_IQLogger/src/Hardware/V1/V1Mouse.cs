@@ -65,7 +65,7 @@ namespace IQLogger.Hardware.V1
 
             if (!delimiter.SequenceEqual(packetDelimiter))
             {
-                throw new Exception(string.Format("Stream out of sync. Delimiter {0:0x2} {1:0x2}", delimiter[0], delimiter[1]));
+                throw new Exception(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", delimiter[0], delimiter[1]));
             }
 
             // read type and length
