@@ -235,16 +235,16 @@ namespace IQLogger.UserInterface
                             numOfTries = 0;
                             try
                             {
-                                // A try ends on the matching ACK. Otherwise the record is sent up
-                                // to four times, with a reply read after the first three. On
-                                // exhaustion numOfTries ends at 4, which the check below reports.
-                                // A cancel break leaves it at 3 or less, so no error is shown.
                                 // Only the data bytes go into the file checksum, once per record;
                                 // address, type and trailing byte are left out.
                                 for (int i = 0; i < recordLength; i++)
                                 {
                                     fwFileChkSum += (int) hexRecord[4 + i] & 0xFF;
                                 }
+                                // A try ends on the matching ACK. Otherwise the record is sent up
+                                // to four times, with a reply read after the first three. On
+                                // exhaustion numOfTries ends at 4, which the check below reports.
+                                // A cancel break leaves it at 3 or less, so no error is shown.
                                 do
                                 {
                                     // Sends the whole decoded record: length, two address bytes,
