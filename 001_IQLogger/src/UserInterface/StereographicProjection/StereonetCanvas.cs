@@ -117,17 +117,7 @@ namespace IQLogger.UserInterface.StereographicProjection
                     if (DateTime.Now.Millisecond < 500)
                         continue;
 
-                if (!loggerRecord.OrientationFeature.NormalTrend.HasValue)
-                    continue;
-
-                if (!loggerRecord.OrientationFeature.NormalDip.HasValue)
-                    continue;
-
-                if (double.IsNaN(loggerRecord.OrientationFeature.NormalTrend.Value))
-                    continue;
-
-                if (double.IsNaN(loggerRecord.OrientationFeature.NormalDip.Value)
-                    || !loggerRecord.IsVisible)
+                if (!IsPlotted(loggerRecord))
                     continue;
 
                 Point point = new Point();
@@ -232,8 +222,8 @@ namespace IQLogger.UserInterface.StereographicProjection
         }
 
         /// <summary>
-        /// Only a record that OnRender plots, visible and with a trend and dip, has coordinates to
-        /// hit.
+        /// A record is plotted, and so has coordinates to hit, only when it is visible and has a
+        /// trend and dip that are numbers.
         /// </summary>
         private static bool IsPlotted(LoggerRecord loggerRecord)
         {
