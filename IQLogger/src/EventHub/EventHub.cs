@@ -1,44 +1,53 @@
-using IQLogger.Utilities;
+using System.Collections.Generic;
 
-namespace IQLogger.EventHub
-{
-    /// <summary>
-    /// Defines the <see cref="IEventHub" />
-    /// </summary>
-    public interface IEventHub
-    {
-        /// <summary>
-        /// The Subscribe
-        /// </summary>
-        /// <param name="eventName">The eventName<see cref="string"/></param>
-        /// <param name="subscriber">The subscriber<see cref="IEventHubSubscriber"/></param>
-        void Subscribe(string eventName, IEventHubSubscriber subscriber);
+namespace IQLogger.EventHub {
+    public class EventHub {
+        private static EventHub instance;
 
-        /// <summary>
-        /// The UnSubscribe
-        /// </summary>
-        /// <param name="eventName">The eventName<see cref="string"/></param>
-        /// <param name="subscriber">The subscriber<see cref="IEventHubSubscriber"/></param>
-        void UnSubscribe(string eventName, IEventHubSubscriber subscriber);
+        private readonly Dictionary<Events, IList<IEventHubSubscriber>> _register;
 
-        /// <summary>
-        /// The Publish
-        /// </summary>
-        /// <param name="eventName">The eventName<see cref="string"/></param>
-        /// <param name="message">The message<see cref="object"/></param>
-        void Publish(string eventName, object message);
-    }
+        private EventHub() {
+            _register = new Dictionary<Events, IList<IEventHubSubscriber>>();
+        }
 
-    /// <summary>
-    /// Defines the <see cref="IEventHubSubscriber" />
-    /// </summary>
-    public interface IEventHubSubscriber
-    {
-        /// <summary>
-        /// The OnNotify
-        /// </summary>
-        /// <param name="eventName">The eventName<see cref="Events"/></param>
-        /// <param name="message">The message<see cref="object"/></param>
-        void OnNotify(Events eventName, object message);
+        public static EventHub Instance {
+            get {
+                if(instance == null) {
+                    instance = new EventHub();
+                }
+
+                return instance;
+            }
+        }
+        public void Subscribe(Events eventName, IEventHubSubscriber subscriber) {
+            if (!_register.ContainsKey(eventName))
+            {
+                _register[eventName] = new List<IEventHubSubscriber>();
+            }
+
+            // No duplicate check, so subscribing twice means two notifications per publish.
+            _register[eventName].Add(subscriber);
+        }
+
+        public void UnSubscribe(Events eventName, IEventHubSubscriber subscriber) {
+            _register.TryGetValue(eventName, out IList<IEventHubSubscriber> subscribers);
+            // Removes only one occurrence.
+            subscribers?.Remove(subscriber);
+        }
+
+        public void Publish(Events eventName, object message)
+        {
+            if (!_register.ContainsKey(eventName))
+            {
+                return;
+            }
+
+            // Listeners run in subscription order; adding or removing a listener for this event
+            // inside OnNotify throws, because the list is enumerated live.
+            foreach (IEventHubSubscriber subscriber in _register[eventName])
+            {
+                subscriber.OnNotify(eventName, message);
+            }
+        }
     }
 }
