@@ -9,7 +9,7 @@ namespace IQLogger.Hardware
     /// </summary>
     class BootloaderSerialPort : ISerialPort
     {
-        private Mouse IQLogger;
+        private Mouse device;
         private string PortName;
         private int ReadTimeOut;
         private SerialPort serialPort;
@@ -18,7 +18,7 @@ namespace IQLogger.Hardware
 
         public BootloaderSerialPort(Mouse device, string portName, int readTimeOut)
         {
-            this.IQLogger = device;
+            this.device = device;
             this.PortName = portName;
             this.ReadTimeOut = readTimeOut;
 

@@ -26,7 +26,7 @@ namespace IQLogger.UserInterface
         public IList<string> SerialPorts { get; set; }
         public string SelectedSerialPort { get; set; }
 
-        private IQLogger.Hardware.Mouse IQLogger;
+        private Mouse activeDevice;
         /// <summary>
         /// Every packet in both directions starts with these three bytes. GetBootMessage reads up
         /// to them to find the start of a reply.
@@ -67,13 +67,13 @@ namespace IQLogger.UserInterface
         /// </summary>
         public BootLoaderWindow(Mouse activeDevice)
         {
-            IQLogger = activeDevice;
+            this.activeDevice = activeDevice;
             InitializeComponent();
             DataContext = this;
             RefreshSerialPortList();
-            if (IQLogger != null)
+            if (activeDevice != null)
             {
-                UploadStatus = "Current firmware version: " + IQLogger.FirmwareVersion;
+                UploadStatus = "Current firmware version: " + activeDevice.FirmwareVersion;
             }
         }
     
@@ -122,7 +122,7 @@ namespace IQLogger.UserInterface
             SelectedSerialPort = (string)ComPortComboBox.SelectedItem;
             try
             {
-                serialPort = new BootloaderSerialPort(IQLogger, SelectedSerialPort, 3000);
+                serialPort = new BootloaderSerialPort(activeDevice, SelectedSerialPort, 3000);
                 serialPort.Open();
                 UploadStatus = "Serial port " + SelectedSerialPort + " connected...waiting for upload.";
             }
@@ -156,19 +156,19 @@ namespace IQLogger.UserInterface
             {
                 // With no connected device, the port opened by Connect is used as is and only the
                 // Enter Bootloader message is sent.
-                if ((IQLogger != null) && IQLogger.IsConnected())
+                if ((activeDevice != null) && activeDevice.IsConnected())
                 {
                     if (serialPort != null)
                     {
                         serialPort.Close();
                         serialPort.Dispose();
                     }
-                    IQLogger.EnterBootloader();
+                    activeDevice.EnterBootloader();
                     // Waits one second after switching the device to boot mode before reopening
                     // the port.
                     Thread.Sleep(1000);
 
-                    serialPort = new BootloaderSerialPort(IQLogger, SelectedSerialPort, 3000);
+                    serialPort = new BootloaderSerialPort(activeDevice, SelectedSerialPort, 3000);
                     serialPort.Open();
                 }
 
@@ -208,11 +208,11 @@ namespace IQLogger.UserInterface
                 }
 
                 firmwareFile.Position = 0;
-                StreamReader sfr = new StreamReader(firmwareFile, leaveOpen: true);
+                StreamReader reader = new StreamReader(firmwareFile, leaveOpen: true);
                 string currentLine;
                 int lineNumber = 1;
                 
-                while (!cancelUpload && (currentLine = sfr.ReadLine()) != null)
+                while (!cancelUpload && (currentLine = reader.ReadLine()) != null)
                 {
                     UploadStatus = string.Format("Uploading line #{0}...", lineNumber);
                     byte[] hexRecord = BootloadUtil.AsciiToHex(currentLine);
@@ -222,7 +222,7 @@ namespace IQLogger.UserInterface
                         byte recordLength = hexRecord[0];
                         // The record's two address bytes, big-endian, are what a matching ACK must
                         // echo. Address bytes 0x12 0x34 give ackValue 0x1234.
-                        int ackValue = (int) hexRecord[1] & 0xFF;
+                        int ackValue = hexRecord[1] & 0xFF;
                         ackValue = ackValue << 8;
                         ackValue = ackValue | (hexRecord[2] & 0xFF);
                         byte recordType = hexRecord[3];
@@ -239,7 +239,7 @@ namespace IQLogger.UserInterface
                                 // address, type and trailing byte are left out.
                                 for (int i = 0; i < recordLength; i++)
                                 {
-                                    fwFileChkSum += (int) hexRecord[4 + i] & 0xFF;
+                                    fwFileChkSum += hexRecord[4 + i] & 0xFF;
                                 }
                                 // A try ends on the matching ACK. Otherwise the record is sent up
                                 // to four times, with a reply read after the first three. On
@@ -337,7 +337,7 @@ namespace IQLogger.UserInterface
                 }
 
                 // The stream in firmwareFile stays open, so the same file can be uploaded again.
-                sfr.Close();
+                reader.Close();
                 uploading = false;
                 
                 if (uploadComplete)
@@ -386,41 +386,39 @@ namespace IQLogger.UserInterface
 
         private int GetBootMessage()
         {
-            byte type = 0xFF;
-            int i = 0, checksum = 0, error = 0;
-            byte len = 0;
+            int i = 0;
             string errorCodes = "";
 
             // The bytes returned must equal the delimiter exactly, or the reply is treated as out
             // of sync.
-            byte[] stream = serialPort.ReadTo(packetDelimiter);
-            if (!stream.SequenceEqual(packetDelimiter))
+            byte[] delimiter = serialPort.ReadTo(packetDelimiter);
+            if (!delimiter.SequenceEqual(packetDelimiter))
             {
-                LoggingUtil.LogError(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", stream[0], stream[1]));
-                throw new Exception(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", stream[0], stream[1]));
+                LoggingUtil.LogError(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", delimiter[0], delimiter[1]));
+                throw new Exception(string.Format("Stream out of sync. Delimiter {0:X2} {1:X2}", delimiter[0], delimiter[1]));
             }
-            type = (byte)serialPort.ReadByte();
-            len = (byte)serialPort.ReadByte();
+            byte type = serialPort.ReadByte();
+            byte len = serialPort.ReadByte();
 
             // Rebuilds the header in the shared buffer so the checksum is computed over the same
             // bytes the device summed. The third byte is 1, matching the delimiter.
-            packet[0] = stream[0];
-            packet[1] = stream[1];
+            packet[0] = delimiter[0];
+            packet[1] = delimiter[1];
             packet[2] = 1;
             packet[3] = type;
             packet[4] = len;
 
             while (i < (len & 0xFF))
             {
-                packet[5 + i] = (byte) serialPort.ReadByte();
+                packet[5 + i] = serialPort.ReadByte();
                 i++;
             }
 
             // The received checksum arrives high byte first.
-            checksum = (serialPort.ReadByte() & 0xFF) << 8 | (serialPort.ReadByte() & 0xFF);
-            error = BootloadUtil.Fletcher16(packet, 5 + len);
+            int receivedChecksum = (serialPort.ReadByte() & 0xFF) << 8 | (serialPort.ReadByte() & 0xFF);
+            int calculatedChecksum = BootloadUtil.Fletcher16(packet, 5 + len);
 
-            if (checksum != error)
+            if (receivedChecksum != calculatedChecksum)
             {
                 LoggingUtil.LogError("Bad checksum received for packet");
                 throw new Exception("Bad checksum received for packet");
@@ -446,43 +444,43 @@ namespace IQLogger.UserInterface
 
                     for (int j = 0; j < len; j++)
                     {
-                        if (data[j] == (byte) 0x00)
+                        if (data[j] == 0x00)
                         {
                             errorCodes += " : UART Communication Error";
                         }
-                        else if (data[j] == (byte)0x01)
+                        else if (data[j] == 0x01)
                         {
                             errorCodes += " : Illegal Hex Address - Bootloader attempted to write to restricted memeory space";
                         }
-                        else if (data[j] == (byte)0x02)
+                        else if (data[j] == 0x02)
                         {
                             errorCodes += " : Invalid or unsupported hex record type";
                         }
-                        else if (data[j] == (byte)0x03)
+                        else if (data[j] == 0x03)
                         {
                             errorCodes += " : Invalid hex record length";
                         }
-                        else if (data[j] == (byte)0x04)
+                        else if (data[j] == 0x04)
                         {
                             errorCodes += " : memory Checksum failure";
                         }
-                        else if (data[j] == (byte)0x05)
+                        else if (data[j] == 0x05)
                         {
                             errorCodes += " : HW not Ok to boot";
                         }
-                        else if (data[j] == (byte)0x06)
+                        else if (data[j] == 0x06)
                         {
                             errorCodes += " : Hex record checksum failure";
                         }
-                        else if (data[j] == (byte)0x07)
+                        else if (data[j] == 0x07)
                         {
                             errorCodes += " : Bootloader device timeout";
                         }
-                        else if (data[j] == (byte)0x08)
+                        else if (data[j] == 0x08)
                         {
                             errorCodes += " : Rsvd";
                         }
-                        else if (data[j] == (byte)0x09)
+                        else if (data[j] == 0x09)
                         {
                             errorCodes += " : Insufficient battery charge to boot";
                         }
