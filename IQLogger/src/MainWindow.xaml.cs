@@ -70,7 +70,7 @@ namespace IQLogger
             var readTimeout = Settings.Default.ReadTimeout;
             ConnectedMouse = Settings.Default.MouseVersion == MouseVersion.Prototype.ToString()
                 ? new PrototypeMouse(device, readTimeout, port)
-                : (Mouse)new V1Mouse(device, readTimeout, port);
+                : new V1Mouse(device, readTimeout, port);
 
             ConnectedMouse.ConnectionStatus += (status, info) => Dispatcher.BeginInvoke(new Action(() => ShowConnectionStatus(status, info)));
             ConnectedMouse.Connected += connected => Dispatcher.BeginInvoke(new Action(() => ShowConnectionStatus($"Connected to {connected}", null)));

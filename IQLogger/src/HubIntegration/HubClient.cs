@@ -24,7 +24,7 @@ namespace IQLogger.HubIntegration
         {
             using (var client = GetHttpClient(hubConnectionData))
             {
-                var getResult = await client.GetAsync($"tools/v1/iqlogger/getProjects");
+                var getResult = await client.GetAsync($"{BaseApiPath}/getProjects");
                 var success = getResult.IsSuccessStatusCode;
                 var content = await getResult.Content.ReadAsStringAsync();
                 if (success)

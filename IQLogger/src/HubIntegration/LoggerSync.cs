@@ -266,7 +266,7 @@ namespace IQLogger.HubIntegration
         /// </summary>
         private async Task Push(HubConnectionData hubConnectionData, IList<LoggerRecord> records)
         {
-            int batchSize = (int)Settings.Default.MaximumRecordBatchSizeToPost;
+            int batchSize = Settings.Default.MaximumRecordBatchSizeToPost;
 
             var numberOfRecords = records.Count();
 
@@ -277,7 +277,7 @@ namespace IQLogger.HubIntegration
                 NotifySubscribers($"Uploaded {recordsUploaded} of {numberOfRecords} records", currentProgressBarValue);
 
                 var batchToUpload = records.Skip(recordsUploaded).Take(batchSize).ToList();
-                if (!await hubClient.Post(hubConnectionData, new List<LoggerRecord>(batchToUpload)))
+                if (!await hubClient.Post(hubConnectionData, batchToUpload))
                 {
                     throw new FailedException();
                 }

@@ -37,7 +37,7 @@ namespace IQLogger.HubIntegration
                     Depth = (float)record.Config.Depth,
                     Dip = -1 * (float)record.Config.Dip,
                     Azimuth = (float)record.Config.Azimuth,
-                    CoreDiameter = (float)1,
+                    CoreDiameter = 1,
                     LoggerName = record.Config.LoggerName
                 },
 

@@ -105,8 +105,7 @@ namespace IQLogger.Hardware.V1
 
         private void SendPacket(V1RequestPacket packet)
         {
-            // Written big-endian; the two single bytes are cast to BinaryWriter so the plain byte
-            // overloads are used.
+            // Written big-endian; the two single bytes use the plain byte overload.
             using (MemoryStream ms = new MemoryStream())
             using (var writer = new BigEndianBinaryWriter(ms))
             {
@@ -115,8 +114,8 @@ namespace IQLogger.Hardware.V1
                 ushort checksum = CalculateChecksum(packet.Type, (byte)data.Length, data);
 
                 writer.Write(packetDelimiter);
-                ((BinaryWriter)writer).Write(packet.Type);
-                ((BinaryWriter)writer).Write((byte)data.Length);
+                writer.Write(packet.Type);
+                writer.Write((byte)data.Length);
                 writer.Write(data);
                 writer.Write(checksum);
 

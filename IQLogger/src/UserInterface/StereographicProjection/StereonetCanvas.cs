@@ -185,15 +185,12 @@ namespace IQLogger.UserInterface.StereographicProjection
             }
 
             var drillholePoint = new StereonetPoint(drillholeNormalTrend, -drillholeNormalDip, 0, false).ToPoint(scale);
-            
-            Point point = new Point();
-            point = drillholePoint;
 
             var pen = ColorPens.GetPen("#ff0000");
             var fillBrush = GetBrush("#ff0000");
 
-            dc.DrawGeometry(fillBrush, pen, Star(point, !upwardFacing));
-            loggingControl.SelectedDrillhole.OrientationDrillhole.CanvasCoordinates = new Point(point.X, point.Y);
+            dc.DrawGeometry(fillBrush, pen, Star(drillholePoint, !upwardFacing));
+            loggingControl.SelectedDrillhole.OrientationDrillhole.CanvasCoordinates = new Point(drillholePoint.X, drillholePoint.Y);
 
         }
 
