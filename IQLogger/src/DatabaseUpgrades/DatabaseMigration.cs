@@ -15,14 +15,14 @@ namespace IQLogger.DatabaseUpgrades
         /// The Migrate
         /// </summary>
         /// <param name="database">The database<see cref="ILoggerDatabase"/></param>
-        /// <param name="operatingversion">The operatingversion<see cref="double"/></param>
-        /// <param name="Appversion">The Appversion<see cref="double"/></param>
-        public static void Migrate(ILoggerDatabase database, double operatingversion, double Appversion)
+        /// <param name="operatingVersion">The operatingVersion<see cref="double"/></param>
+        /// <param name="appVersion">The appVersion<see cref="double"/></param>
+        public static void Migrate(ILoggerDatabase database, double operatingVersion, double appVersion)
         {
             // Upgrades start at the step after the stored version. A fractional version is
             // truncated, so 2.5 starts at step 3. Steps 5 to 8 fall to the default case and do
             // nothing.
-            for (var i = (int)(operatingversion + 1); i < 9; i++)
+            for (var i = (int)(operatingVersion + 1); i < 9; i++)
                 switch (i)
                 {
                     // Version 1 is the baseline, so there is nothing to upgrade to it.
@@ -54,15 +54,15 @@ namespace IQLogger.DatabaseUpgrades
 
             var drillholes = database.Drillholes;
 
-            var lgRecords = database.LoggerRecords;
+            var loggerRecords = database.LoggerRecords;
 
             drillholes.EnsureIndex(x => x.OrientationDrillhole);
 
-            lgRecords.EnsureIndex(x => x.BatteryStatus);
+            loggerRecords.EnsureIndex(x => x.BatteryStatus);
 
-            lgRecords.EnsureIndex(x => x.Firmware);
+            loggerRecords.EnsureIndex(x => x.Firmware);
 
-            lgRecords.EnsureIndex(x => x.serialNumber);
+            loggerRecords.EnsureIndex(x => x.serialNumber);
 
             foreach (var drillhole in database.Drillholes.FindAll())
             {

@@ -4,12 +4,12 @@ namespace IQLogger.Integration
 {
     public class FileIntegrationDumper
     {
-        private readonly IIntegrationWriter FileExporter;
+        private readonly IIntegrationWriter IntegrationWriter;
         private readonly ILoggerDatabase Database;
 
         public FileIntegrationDumper(IIntegrationWriter fileIntegrationWriter, ILoggerDatabase database)
         {
-            FileExporter = fileIntegrationWriter;
+            IntegrationWriter = fileIntegrationWriter;
             Database = database;
         }
 
@@ -43,7 +43,7 @@ namespace IQLogger.Integration
             {
                 foreach (var loggerRecord in loggerRecords) 
                 {
-                    FileExporter.CreateLoggerRecord(loggerRecord);
+                    IntegrationWriter.CreateLoggerRecord(loggerRecord);
                 }
             }
         }
@@ -55,7 +55,7 @@ namespace IQLogger.Integration
             {
                 foreach (var drillhole in drillholes)
                 {
-                    FileExporter.CreateDrillholeRecord(drillhole);
+                    IntegrationWriter.CreateDrillholeRecord(drillhole);
                 }
             }
         }
@@ -67,7 +67,7 @@ namespace IQLogger.Integration
             {
                 foreach (var project in projects)
                 {
-                    FileExporter.CreateProjectRecord(project);
+                    IntegrationWriter.CreateProjectRecord(project);
                 }
             }
         }

@@ -71,8 +71,8 @@ namespace IQLogger.LiteDbUpgrades
         {
             LoggingUtil.LogInfo("Upgrade to version 2");
 
-            var temporaryDatabse = ImportDumpedDatabase(DumpExistingDatabase());
-            RenameTempDatabase(temporaryDatabse);
+            var temporaryDatabase = ImportDumpedDatabase(DumpExistingDatabase());
+            RenameTempDatabase(temporaryDatabase);
         }
 
         private static void RenameTempDatabase(string tempDatabase)
@@ -96,12 +96,12 @@ namespace IQLogger.LiteDbUpgrades
         private static string ImportDumpedDatabase(string dumpFile)
         {
             LoggingUtil.LogInfo("Importing dumped database : " + dumpFile);
-            var tempDatabse = Path.Combine(AppPath.AppData, "temp.db");
-            using var process = RunProcess(LiteDb2_0_0, tempDatabse, "--exec", $"dump < {dumpFile}", "--exec", "exit");
+            var temporaryDatabase = Path.Combine(AppPath.AppData, "temp.db");
+            using var process = RunProcess(LiteDb2_0_0, temporaryDatabase, "--exec", $"dump < {dumpFile}", "--exec", "exit");
             process.WaitForExit();
             // The dump is removed once imported; temp.db is consumed by File.Replace afterwards.
             File.Delete(dumpFile);
-            return tempDatabse;
+            return temporaryDatabase;
         }
 
         /// <summary>

@@ -49,11 +49,11 @@ namespace IQLogger.Logger
         /// Clears earlier errors first, so Errors reflects only this run; the selected drillhole is
         /// passed on, presumably so an edit does not clash with its own name.
         /// </summary>
-        public void Validate(IEnumerable<Drillhole> existingDrillholes, Drillhole _selectedDrillhole)
+        public void Validate(IEnumerable<Drillhole> existingDrillholes, Drillhole selectedDrillhole)
         {
             Errors.Clear();
             var drillholes = existingDrillholes.ToList();
-            ValidateText(Name, 50, existingDrillholes.Select(x => x.Name), "Drillhole", _selectedDrillhole, drillholes);
+            ValidateText(Name, 50, existingDrillholes.Select(x => x.Name), "Drillhole", selectedDrillhole, drillholes);
             ValidateRange(Dip, -90, 90, "Dip", "°");
             // Depth is limited to 0 to 25000 in the project's unit, so Project must be set before
             // validating.

@@ -78,9 +78,9 @@ namespace IQLogger.Logger
         /// <summary>
         /// The InsertLoggerRecord
         /// </summary>
-        /// <param name="logggerRecord">The loggerRecord<see cref="LoggerRecord"/></param>
+        /// <param name="loggerRecord">The loggerRecord<see cref="LoggerRecord"/></param>
         /// <returns>The <see cref="BsonValue"/></returns>
-        BsonValue InsertLoggerRecord(LoggerRecord logggerRecord);
+        BsonValue InsertLoggerRecord(LoggerRecord loggerRecord);
 
         /// <summary>
         /// The UpdateProject

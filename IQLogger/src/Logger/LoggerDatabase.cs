@@ -181,13 +181,13 @@ namespace IQLogger.Logger
             return insertDrillhole;
         }
 
-        public BsonValue InsertLoggerRecord(LoggerRecord logggerRecord)
+        public BsonValue InsertLoggerRecord(LoggerRecord loggerRecord)
         {
-            var insertLoggerRecord = LoggerRecords.Insert(logggerRecord);
+            var insertLoggerRecord = LoggerRecords.Insert(loggerRecord);
             if (insertLoggerRecord != null)
             {
                 var integrationWriter = (IIntegrationWriter)ServiceProvider.GetService(typeof(IIntegrationWriter));
-                integrationWriter?.CreateLoggerRecord(logggerRecord);
+                integrationWriter?.CreateLoggerRecord(loggerRecord);
             }
 
             return insertLoggerRecord;

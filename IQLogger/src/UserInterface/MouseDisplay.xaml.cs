@@ -36,10 +36,10 @@ namespace IQLogger.UserInterface
             // The nine values are a 3x3 rotation in rows of three; each row is copied into the
             // first three slots of a row of the 4x4 matrix, leaving the fourth column and the last
             // row unchanged.
-            double[] oQ = orientationQuaternion.GetTransformation(mouse.InitialOrientationQuaternion.Value);
-            Array.Copy(oQ, 0, shapes[1].Matrix, 0, 3);
-            Array.Copy(oQ, 3, shapes[1].Matrix, 4, 3);
-            Array.Copy(oQ, 6, shapes[1].Matrix, 8, 3);
+            double[] transformation = orientationQuaternion.GetTransformation(mouse.InitialOrientationQuaternion.Value);
+            Array.Copy(transformation, 0, shapes[1].Matrix, 0, 3);
+            Array.Copy(transformation, 3, shapes[1].Matrix, 4, 3);
+            Array.Copy(transformation, 6, shapes[1].Matrix, 8, 3);
         }
 
         private void OpenGLControl_OpenGLInitialized(object sender, OpenGLEventArgs args)

@@ -3,7 +3,6 @@ using IQLogger.Hardware.Prototype.Packets;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using IDevice = IQLogger.Hardware.Mouse;
 using IQLogger.Utilities;
 
 namespace IQLogger.Hardware.Prototype

@@ -70,7 +70,7 @@ namespace IQLogger.Hardware.Prototype
                         case 0x0:
                             return new SensorContactPacket(major, minor, reader);
                         case 0x04:
-                            return new IQLogger.Hardware.Prototype.Packets.ButtonPacket(major, minor, reader);
+                            return new ButtonPacket(major, minor, reader);
                         default:
                             return new StatusPacket(major, minor, reader);
                     }

@@ -46,9 +46,7 @@ namespace IQLogger.HubIntegration.Factories
                 {
                     remoteStructureListNames.Add(item.Name);
                 }
-                var temporaryStructs = new string[remoteStructureListNames.Count];
-                remoteStructureListNames.CopyTo(temporaryStructs, 0);
-                localProject.HubStructures = temporaryStructs;
+                localProject.HubStructures = remoteStructureListNames.ToArray();
             }
 
             //store custom lists if they exist

@@ -36,8 +36,8 @@ namespace IQLogger.UserInterface.StereographicProjection
         {
             foreach (var loggerRecord in loggingControl.LoggerRecords.Where(StructureFilterEnabled).Where(IsPlotted))
             {
-                double x = containerX + (double)loggerRecord.CanvasCoordinates.X;
-                double y = containerY + (double)loggerRecord.CanvasCoordinates.Y;
+                double x = containerX + loggerRecord.CanvasCoordinates.X;
+                double y = containerY + loggerRecord.CanvasCoordinates.Y;
 
                 // A click within 3 px on both axes toggles the record, and every record in range
                 // is toggled.
@@ -120,7 +120,7 @@ namespace IQLogger.UserInterface.StereographicProjection
                 if (!IsPlotted(loggerRecord))
                     continue;
 
-                Point point = new Point();
+                Point point;
                 if (loggerRecord.Config.Structure.Contains("Lineation"))
                     point = new StereonetPoint(loggerRecord.OrientationFeature.NormalTrend.Value, loggerRecord.OrientationFeature.NormalDip.Value, 0).ToPoint(scale);
                 else
@@ -206,10 +206,7 @@ namespace IQLogger.UserInterface.StereographicProjection
 
         private static Brush GetBrush(string color)
         {
-            var bc = new BrushConverter();
-            var b = (Brush)bc.ConvertFromString(color);
-
-            return b;
+            return (Brush)new BrushConverter().ConvertFromString(color);
         }
 
         private bool StructureFilterEnabled(LoggerRecord loggerRecord)

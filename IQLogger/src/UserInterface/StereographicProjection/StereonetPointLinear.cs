@@ -19,10 +19,8 @@ namespace IQLogger.UserInterface.StereographicProjection
                 XL = Math.Cos((360 + alpha).ToRadian());
                 YL = Math.Sin((360 + alpha).ToRadian());
             }
-            var size = 1.0;
-
             // Size is 1/9, so (90 - beta)/9 runs from 0 at beta 90 to 20 at beta -90.
-            size /= 9;
+            var size = 1.0 / 9;
             (XL, YL) = ((90 - beta) * size * YL, (90 - beta) * size * XL);
         }
 

@@ -48,8 +48,8 @@ namespace IQLogger.Hardware.Prototype.Packets
 
         private bool IsButtonClicked(int currentStatus, int previousStatus, int bit)
         {
-            int backtonMask = 1 << bit;
-            return ((currentStatus & backtonMask) == backtonMask) && ((previousStatus & backtonMask) == 0);
+            int buttonMask = 1 << bit;
+            return ((currentStatus & buttonMask) == buttonMask) && ((previousStatus & buttonMask) == 0);
         }
 
         public override string ToString()
