@@ -15,7 +15,7 @@ namespace IQLogger.Tests
         [TestCase("name", 0x3FE12889A, BluetoothDevice.IsIQLogger.NO)]
         [TestCase("COM3", 0L, BluetoothDevice.IsIQLogger.MAYBE)]
         [TestCase("EXAMPLE IQLogger", 0x3FE12889A, BluetoothDevice.IsIQLogger.YES)]
-        public void BluetoothDeviceTestConstructor1(string name, long address, BluetoothDevice.IsIQLogger isIQLogger)
+        public void KeepsTheNameAddressAndFlagItIsBuiltWith(string name, long address, BluetoothDevice.IsIQLogger isIQLogger)
         {
             var device = new BluetoothDevice(name, address, isIQLogger);
 
@@ -34,7 +34,7 @@ namespace IQLogger.Tests
         /// </summary>
         [Platform("Win", Reason = "BluetoothDeviceInfo needs the Windows Bluetooth stack")]
         [TestCase("00:03:FE:12:88:9A", 0x3FE12889A, BluetoothDevice.IsIQLogger.YES)]
-        public void BluetoothDeviceTestConstructor2(string name, long address, BluetoothDevice.IsIQLogger isIQLogger)
+        public void TakesTheNameAndAddressOfABluetoothDeviceInfo(string name, long address, BluetoothDevice.IsIQLogger isIQLogger)
         {
             var device = new BluetoothDevice(new BluetoothDeviceInfo(new BluetoothAddress(address)), isIQLogger);
 
@@ -46,7 +46,7 @@ namespace IQLogger.Tests
         }
 
         [Test]
-        public void BluetoothDeviceTestEquals1()
+        public void DifferentAddressesAreUnequal()
         {
             // Same name but addresses one apart, so the devices must differ; the address outweighs
             // the name.
@@ -58,7 +58,7 @@ namespace IQLogger.Tests
         }
 
         [Test]
-        public void BluetoothDeviceTestEquals2()
+        public void TheSameAddressIsEqualWhateverTheName()
         {
             // Same non-zero address with a different name and flag must compare equal both ways;
             // name and IsIqLogger play no part here.
@@ -70,7 +70,7 @@ namespace IQLogger.Tests
         }
 
         [Test]
-        public void BluetoothDeviceTestEquals3()
+        public void WithoutAnAddressEqualNamesAreEqual()
         {
             // With address 0 on both, equal names are enough for equality, even with different
             // flags.
@@ -82,7 +82,7 @@ namespace IQLogger.Tests
         }
 
         [Test]
-        public void BluetoothDeviceTestEquals4()
+        public void WithoutAnAddressDifferentNamesAreUnequal()
         {
             // With address 0 on both, different names must make the devices unequal; for
             // address-less devices the name is the identity.
@@ -94,7 +94,7 @@ namespace IQLogger.Tests
         }
 
         [Test]
-        public void BluetoothDeviceTestEquals5()
+        public void NullIsUnequal()
         {
             var bt1 = new BluetoothDevice("COM3", 0, BluetoothDevice.IsIQLogger.YES);
 
