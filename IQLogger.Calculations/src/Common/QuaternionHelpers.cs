@@ -83,13 +83,13 @@ namespace IQLogger.Calculations.Common
 		/// </summary>
 		public static Quaternion CreateQuaternionFromEulerAngles(double pitch, double roll, double yaw)
 		{
-			double angleX = Math.Cos((double)yaw * 0.5) * Math.Sin((double)roll * 0.5) * Math.Cos((double) pitch * 0.5) - Math.Sin((double)yaw * 0.5) * Math.Cos((double)roll * 0.5) * Math.Sin((double)pitch * 0.5);
+			double angleX = Math.Cos(yaw * 0.5) * Math.Sin(roll * 0.5) * Math.Cos(pitch * 0.5) - Math.Sin(yaw * 0.5) * Math.Cos(roll * 0.5) * Math.Sin(pitch * 0.5);
 
-			double angleY = Math.Cos((double)yaw * 0.5) * Math.Cos((double)roll * 0.5) * Math.Sin((double)pitch * 0.5) + Math.Sin((double)yaw * 0.5) * Math.Sin((double)roll * 0.5) * Math.Cos((double)pitch * 0.5);
+			double angleY = Math.Cos(yaw * 0.5) * Math.Cos(roll * 0.5) * Math.Sin(pitch * 0.5) + Math.Sin(yaw * 0.5) * Math.Sin(roll * 0.5) * Math.Cos(pitch * 0.5);
 
-			double angleZ = Math.Sin((double)yaw * 0.5) * Math.Cos((double)roll * 0.5) * Math.Cos((double)pitch * 0.5) - Math.Cos((double)yaw * 0.5) * Math.Sin((double)roll * 0.5) * Math.Sin((double)pitch * 0.5);
+			double angleZ = Math.Sin(yaw * 0.5) * Math.Cos(roll * 0.5) * Math.Cos(pitch * 0.5) - Math.Cos(yaw * 0.5) * Math.Sin(roll * 0.5) * Math.Sin(pitch * 0.5);
 
-			double w = Math.Cos((double)yaw * 0.5) * Math.Cos((double)roll * 0.5) * Math.Cos((double)pitch * 0.5) + Math.Sin((double)yaw * 0.5) * Math.Sin((double)roll * 0.5) * Math.Sin((double)pitch * 0.5);
+			double w = Math.Cos(yaw * 0.5) * Math.Cos(roll * 0.5) * Math.Cos(pitch * 0.5) + Math.Sin(yaw * 0.5) * Math.Sin(roll * 0.5) * Math.Sin(pitch * 0.5);
 
 			return new Quaternion(angleX, angleY, angleZ, w);
 		}

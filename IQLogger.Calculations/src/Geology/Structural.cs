@@ -225,7 +225,7 @@ namespace IQLogger.Calculations.Geology
 
 			var lineation = CalculateLineation(alpha, beta, drillholeDip, gamma);
 			var plungeDirection = AngleHelpers.ToDegree(Math.Atan2(lineation.Y, lineation.X));
-			var plunge = 90 - Vector3D.AngleBetween(lineation, new Vector3D(0, 0, 1));
+			var plunge = 90 - Vector3D.AngleBetween(lineation, Vector3DHelpers.UnitZ);
 			
 			// An upward-pointing vector is turned to its downward end, which the plunge direction
 			// refers to.
@@ -269,7 +269,7 @@ namespace IQLogger.Calculations.Geology
 			// Order matters. First tilt by alpha about Y, then spin by beta about the core axis X,
 			// then tilt the whole core by the hole dip. Alpha 90 with beta and dip 0 leaves the
 			// normal along X, which is a plane square to the core.
-			var normalVector = new Vector3D(0, 0, 1);
+			var normalVector = Vector3DHelpers.UnitZ;
 			normalVector = Vector3DHelpers.RotateAboutVector(normalVector, Vector3DHelpers.UnitY, alpha);
 			normalVector = Vector3DHelpers.RotateAboutVector(normalVector, Vector3DHelpers.UnitX, -beta);
 			normalVector = Vector3DHelpers.RotateAboutVector(normalVector, Vector3DHelpers.UnitY, -drillholeDip);
@@ -311,7 +311,7 @@ namespace IQLogger.Calculations.Geology
 		{
 			// This starts perpendicular to the starting normal (0,0,1). The same rotations
 			// preserve that, so the vector lies in the plane.
-			var zeroDegreesVector = new Vector3D(1, 0, 0);
+			var zeroDegreesVector = Vector3DHelpers.UnitX;
 			zeroDegreesVector = Vector3DHelpers.RotateAboutVector(zeroDegreesVector, Vector3DHelpers.UnitY, alpha);
 			zeroDegreesVector = Vector3DHelpers.RotateAboutVector(zeroDegreesVector, Vector3DHelpers.UnitX, -beta);
 			zeroDegreesVector = Vector3DHelpers.RotateAboutVector(zeroDegreesVector, Vector3DHelpers.UnitY, -drillholeDip);
