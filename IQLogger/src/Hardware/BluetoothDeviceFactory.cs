@@ -358,10 +358,10 @@ namespace IQLogger.Hardware
             // catches that and falls back to the next source.
             using RegistryKey software = Registry.CurrentUser.OpenSubKey("Software");
             using RegistryKey toshiba = software.OpenSubKey("Toshiba");
-            using RegistryKey sk1 = toshiba.OpenSubKey("BluetoothStack");
-            foreach (string skName in sk1.GetSubKeyNames())
+            using RegistryKey bluetoothStack = toshiba.OpenSubKey("BluetoothStack");
+            foreach (string skName in bluetoothStack.GetSubKeyNames())
             {
-                using RegistryKey sk = sk1.OpenSubKey(skName);
+                using RegistryKey sk = bluetoothStack.OpenSubKey(skName);
                 FindToshibaComPorts(sk, skName, result);
             }
 
@@ -401,8 +401,8 @@ namespace IQLogger.Hardware
                     string addrString = BitConverter.ToString(bytes).Replace("-", string.Empty);
                     LoggingUtil.LogInfo($"FindToshibaBTDevices - {name} = {addrString}");
 
-                    var ulongAddress = long.Parse(addrString, NumberStyles.HexNumber);
-                    results.Add(new BluetoothDevice(name, ulongAddress, BluetoothDevice.IsIQLogger.MAYBE));
+                    var address = long.Parse(addrString, NumberStyles.HexNumber);
+                    results.Add(new BluetoothDevice(name, address, BluetoothDevice.IsIQLogger.MAYBE));
                 }
             }
         }
@@ -420,15 +420,12 @@ namespace IQLogger.Hardware
                 using ManagementObjectCollection devices = searcher.Get();
                 foreach (ManagementObject device in devices)
                 {
-                    object dpm = device.GetPropertyValue("Caption");
-                    object o2 = device.GetPropertyValue("PNPDeviceID");
-
-                    string caption = dpm.ToString();
+                    string caption = device.GetPropertyValue("Caption").ToString();
                     // Takes the port from the caption's last "(COMn)" part. For example "...link
                     // (COM5)" gives "COM5".
                     string portname = caption.Substring(caption.LastIndexOf("(COM"))
                         .Replace("(", string.Empty).Replace(")", string.Empty);
-                    var tokens = o2.ToString().Split('&');
+                    var tokens = device.GetPropertyValue("PNPDeviceID").ToString().Split('&');
                     // Parses the first 12 hex digits of the last '&' part of PNPDeviceID as the
                     // 48-bit address. Entries whose address is zero are skipped.
                     var address = long.Parse(tokens[tokens.Length - 1].Substring(0, 12), NumberStyles.HexNumber);
