@@ -190,7 +190,7 @@ namespace IQLogger.UserInterface.StereographicProjection
             var fillBrush = GetBrush("#ff0000");
 
             dc.DrawGeometry(fillBrush, pen, Star(drillholePoint, !upwardFacing));
-            loggingControl.SelectedDrillhole.OrientationDrillhole.CanvasCoordinates = new Point(drillholePoint.X, drillholePoint.Y);
+            loggingControl.SelectedDrillhole.OrientationDrillhole.CanvasCoordinates = drillholePoint;
 
         }
 
